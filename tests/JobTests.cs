@@ -54,16 +54,16 @@ public class JobTests : IDisposable {
 
   [Fact]
   public void LargeMapLineFollowsThePointerOverExploredSectors() {
-    var host = Play("sector 0 0 Plains Twisted Plains", "sector 500 0 Swamp Dark Swamp", "walk 0 0", "map large");
+    var host = Play("sector 0 0 Plains Twisted", "sector 500 0 Swamp Dark", "sector -500 0 Swamp Misty", "walk 500 0",
+      "walk 0 0", "map large");
     var line = host.Line("BiomeVariantLarge");
-    foreach (var (command, shown) in new[] {
-        ("mouse 960 540", true), ("mouse 1460 540", false), ("touch 960 540", true), ("release", false),
-        ("pad", true) }) {
+    foreach (var (command, text) in new[] {
+        ("mouse 1460 540", "(Dark)"), ("mouse 460 540", ""), ("touch 1460 540", "(Dark)"), ("release", ""),
+        ("pad", "(Twisted)") }) {
       host.Run(command);
-      Assert.Equal(shown, line.gameObject.activeSelf);
+      Assert.Equal(text, line.text);
+      Assert.Equal(text != "", line.gameObject.activeSelf);
     }
-
-    Assert.Equal("(Twisted)", line.text);
   }
 
   [Fact]
