@@ -11,10 +11,11 @@ using Xunit;
 
 public class JobTests : IDisposable {
   public void Dispose() {
-    foreach (string setting in new[] { "ShowLabel true", "FontSizeOffset 0", "VerticalOffset 0",
-        "AnnounceFirstVisit true", "AnnouncePerSector false" }) {
-      new Host().Run("set " + setting);
-    }
+    Plugin.ShowLabel.Value = true;
+    Plugin.FontSizeOffset.Value = 0;
+    Plugin.VerticalOffset.Value = 0f;
+    Plugin.AnnounceFirstVisit.Value = true;
+    Plugin.AnnouncePerSector.Value = false;
   }
 
   private static Host Play(params string[] lines) {
