@@ -129,8 +129,13 @@ public class Host {
   }
 
   private static void Print(string label, TMP_Text text) {
-    var at = text?.rectTransform.anchoredPosition ?? default;
-    Console.WriteLine(text == null ? label + ": none" : FormattableString.Invariant(
+    if (text == null) {
+      Console.WriteLine(label + ": none");
+      return;
+    }
+
+    var at = text.rectTransform.anchoredPosition;
+    Console.WriteLine(FormattableString.Invariant(
       $"{label}: \"{text.text}\" {(text.gameObject.activeSelf ? "shown" : "hidden")}, {text.fontSize}pt at {at.x},{at.y}"));
   }
 }
