@@ -4,13 +4,10 @@
  * each time they run. A change to any of the three label settings re-lays out the existing variant
  * lines at once, while the two notice settings are only read on the next biome entry.
  */
-using System.Reflection;
 using BepInEx;
 using BepInEx.Configuration;
 using BepInEx.Logging;
 using HarmonyLib;
-using UnityEngine;
-using UnityEngine.UI;
 
 namespace BiomeVariants {
   [BepInPlugin(Guid, Name, Version)]

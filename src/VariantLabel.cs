@@ -10,7 +10,6 @@ using System.Linq;
 using HarmonyLib;
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace BiomeVariants {
   /// <summary>The "(variants)" line, under the biome name of the minimap and the large map.</summary>
