@@ -136,17 +136,12 @@ namespace UnityEngine {
   public class Animator : Component { }
 }
 
-namespace UnityEngine.UI {
-  public class Graphic : MonoBehaviour {
-    public bool raycastTarget = true;
-    public RectTransform rectTransform => (RectTransform)transform;
-  }
-}
-
 namespace TMPro {
   public enum VerticalAlignmentOptions { Top, Middle, Bottom }
 
-  public class TMP_Text : UnityEngine.UI.Graphic {
+  public class TMP_Text : UnityEngine.MonoBehaviour {
+    public bool raycastTarget = true;
+    public UnityEngine.RectTransform rectTransform => (UnityEngine.RectTransform)transform;
     public string text = "";
     public float fontSize;
     public bool richText = true;
